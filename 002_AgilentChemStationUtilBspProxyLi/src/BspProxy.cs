@@ -520,7 +520,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                     {
                     BspInterop.BspDisconnect(m_msgWindow.Handle, sub);
                     }
-                    catch (BspTypes.BspServerException)
+                    catch (BspServerException)
                     {}
                 }
             return (true);

@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using Agilent.MassSpectrometry.MSDChem;
 using DataBrowser.Extensions;
-using DataBrowser.Log;
 
 namespace DataBrowser.DataFileSpace
 {

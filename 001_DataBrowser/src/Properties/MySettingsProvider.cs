@@ -9,7 +9,7 @@ using System.Reflection;
 using System.Text;
 using System.Xml;
 
-namespace DataBrowser.Properties
+namespace DataBrowser
 {
     /// <summary>
     /// Stores user-scoped settings as XML under CommonApplicationData, one file per instrument.

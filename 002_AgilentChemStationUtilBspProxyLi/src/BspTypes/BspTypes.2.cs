@@ -1033,7 +1033,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
             {
                 this.lpSubject=BspInterop.BspGetAllocUnmanagedSubject(sub.ToString(), hCp);
             }
-            catch (BspTypes.BspServerException)
+            catch (BspServerException)
             {}
         }
 
@@ -1051,7 +1051,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
             {
                 this.lpSubject=BspInterop.BspGetAllocUnmanagedSubject(description, hCp);
             }
-            catch (BspTypes.BspServerException)
+            catch (BspServerException)
             {}
         }
 
