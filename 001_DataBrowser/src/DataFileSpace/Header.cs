@@ -77,6 +77,8 @@ namespace DataBrowser.DataFileSpace
       }
       finally
       {
+        // Every source sets the method path; the AcqMethod column and Find read the name.
+        AcquisitionMethodFileName = Path.GetFileNameWithoutExtension(AcquisitionMethodPath);
         // The timer is stopped in finally so the elapsed time is logged on every return path,
         // including an early return or an exception.
         totaltimer.Stop();

@@ -1,0 +1,1 @@
+008this is not a header
