@@ -5,7 +5,7 @@
 //   NDR <name> T <text>          a header value that is text
 //   NDR <name> N <number>        a header value that is a number (read back as double)
 //   TAB <name>                   starts a table of the current object
-//   COLS <name>:<type>|...       its columns; type is int, double, bool or string
+//   COLS <name>:<type>|...       its columns; type is int, short, double, bool or string
 //   ROW <value>|<value>|...      one row, a value for each column
 // Blank lines and lines starting with ';' are skipped. Anything else, or a row that does not fit
 // its columns, throws, as a damaged register would.
@@ -152,6 +152,7 @@ namespace Agilent.ChemStation.Util.DopFacade
         internal static readonly Dictionary<string, Func<string, object>> Types = new Dictionary<string, Func<string, object>>
         {
             ["int"] = v => int.Parse(v, CultureInfo.InvariantCulture),
+            ["short"] = v => short.Parse(v, CultureInfo.InvariantCulture),
             ["double"] = v => double.Parse(v, CultureInfo.InvariantCulture),
             ["bool"] = v => bool.Parse(v),
             ["string"] = v => v,
