@@ -80,7 +80,8 @@ namespace DataBrowser
                     wr.WriteStartDocument();
                     wr.WriteStartElement(ApplicationName);
 
-                    foreach (SettingsPropertyValue propval in propvals)
+                    // Written in name order, the order GetPropertyValues reads them in.
+                    foreach (SettingsPropertyValue propval in propvals.Cast<SettingsPropertyValue>().OrderBy(v => v.Name))
                     {
                         if (IsUserScoped(propval.Property))
                         {
@@ -131,11 +132,11 @@ namespace DataBrowser
 
                     try
                     {
-                        // Elements are read in the order of the property collection, so the file
-                        // must follow the order in which it was written. A value whose element
-                        // does not match keeps its default.
+                        // Elements are read in name order, so the file must follow the order in
+                        // which it was written. A value whose element does not match keeps its
+                        // default.
                         reader.ReadStartElement(ApplicationName);
-                        foreach (SettingsPropertyValue value in values)
+                        foreach (SettingsPropertyValue value in values.Cast<SettingsPropertyValue>().OrderBy(v => v.Name))
                         {
                             if (IsUserScoped(value.Property))
                             {
