@@ -357,7 +357,7 @@ namespace DataBrowser
                 switch (_view)
                 {
                     case DataFileGridView.Review:
-                        _columnIdsOrder.AddRange(_columnIdsAll);
+                        _columnIdsOrder.AddRange(_columnIdsAll.Distinct());
                         break;
                     // Export view defaults to file, name and compound amount. Amount's id covers
                     // every compound.

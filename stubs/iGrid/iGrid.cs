@@ -449,17 +449,23 @@ namespace TenTec.Windows.iGridLib
     public class iGScrollBar
     {
         internal readonly ScrollBar Bar;
+        private readonly Action _updateRange;
         internal int Max;
 
-        internal iGScrollBar(ScrollBar bar)
+        internal iGScrollBar(ScrollBar bar, Action updateRange)
         {
             Bar = bar;
+            _updateRange = updateRange;
         }
 
         public int Value
         {
             get => Bar.Value;
-            set => Bar.Value = Math.Max(0, Math.Min(value, Max));
+            set
+            {
+                _updateRange();
+                Bar.Value = Math.Max(0, Math.Min(value, Max));
+            }
         }
     }
 
@@ -629,8 +635,8 @@ namespace TenTec.Windows.iGridLib
             Rows = new iGRowCollection(this);
             Cells = new iGCellCollection(this);
             FrozenArea = new iGFrozenArea(this);
-            HScrollBar = new iGScrollBar(_hBar);
-            VScrollBar = new iGScrollBar(_vBar);
+            HScrollBar = new iGScrollBar(_hBar, UpdateScrollBars);
+            VScrollBar = new iGScrollBar(_vBar, UpdateScrollBars);
             _hBar.ValueChanged += (s, e) => Invalidate();
             _vBar.ValueChanged += (s, e) => Invalidate();
             TextBox = new TextBox { Visible = false, BorderStyle = System.Windows.Forms.BorderStyle.None };
