@@ -113,6 +113,8 @@ namespace DataBrowser
 
 		public void InvalidateGrid()
 		{
+			_dataFileGrid.Invalidate(true);
+			_dataFileExport.Invalidate(true);
 		}
 
 		private bool IsVisibleOnAnyScreen(Rectangle rect)

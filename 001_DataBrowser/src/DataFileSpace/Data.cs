@@ -17,7 +17,7 @@ namespace DataBrowser.DataFileSpace
         public List<CompoundKey> CompoundKeys = new List<CompoundKey>();
         public List<string> CompoundGroupNames = new List<string>();
         public List<string> PeakSummingNames = new List<string>();
-        private Correlator.Correlator _correlator;
+        private Correlator.Correlator _correlator = new Correlator.Correlator();
 
         public Data()
         {
