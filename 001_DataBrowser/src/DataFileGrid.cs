@@ -376,20 +376,21 @@ namespace DataBrowser
             switch (_view)
             {
                 // The first two created columns keep positions 0 and 1, and only the rest are
-                // sorted. This needs at least two entries in colOrder.
+                // sorted. This needs at least two entries in colOrder. The sort is stable, so
+                // columns with equal keys keep the order they were created in.
                 case DataFileGridView.Review:
                     // sort by sortOrder
                     var col0 = colOrder[0];
                     var col1 = colOrder[1];
                     colOrder.Remove(col0);
                     colOrder.Remove(col1);
-                    colOrder.Sort((t1, t2) => string.CompareOrdinal(t1.Item1, t2.Item1));
+                    colOrder = colOrder.OrderBy(t => t.Item1, StringComparer.Ordinal).ToList();
                     colOrder.Insert(0, col0);
                     colOrder.Insert(1, col1);
                     break;
                 case DataFileGridView.Export:
                     // sort by sortOrder
-                    colOrder.Sort((t1, t2) => string.CompareOrdinal(t1.Item1, t2.Item1));
+                    colOrder = colOrder.OrderBy(t => t.Item1, StringComparer.Ordinal).ToList();
                     break;
             }
 

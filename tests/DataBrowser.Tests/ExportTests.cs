@@ -155,6 +155,20 @@ namespace DataBrowser.Tests
                     Assert.Equal("Amount", cells["C3"]);
                     Assert.Equal(saved, File.ReadAllText(Workstation.SettingsFile));
                 }
+
+                // without a LIMS folder it closes all the same and exports nothing
+                File.Delete(ws["lims/data.xlsx"]);
+                Directory.Delete(ws["lims"]);
+                ws.Start();
+                using (var form = new FormMain())
+                {
+                    var closed = false;
+                    form.FormClosed += (s, e) => closed = true;
+                    form.Show();
+                    Application.DoEvents();
+                    Assert.True(closed);
+                    Assert.Empty(Directory.GetFiles(ws["data"], "*.xlsx"));
+                }
             }
         }
     }

@@ -178,8 +178,6 @@ namespace DataBrowser.Tests
                 ws.Start();
                 using (var form = Ui.ShowLoaded())
                 {
-                    // the second load lays the columns out by the order the first one saved
-                    form.LoadData("data", false, true, false);
                     var review = ExportTests.Grid(form, "Review");
                     var grid = ExportTests.Cells(review);
                     int Offset(string compound) => grid.Cols[$"Compound_{compound}_Area"].Order - grid.Cols[$"Compound_{compound}_CalcAmt"].Order;

@@ -12,9 +12,7 @@ namespace DataBrowser.Tests
 {
     public class RegisterTests
     {
-        private static DataFile Run(string name) => Data.Instance.Single(d => d.FileName == name);
-
-        private static string Value(Column.ColumnDetail column, string run) => $"{column.GetValue(Run(run))}";
+        private static string Value(Column.ColumnDetail column, string run) => $"{column.GetValue(Ui.Run(run))}";
 
         [Fact]
         public void ReadCompoundsFillsCompoundGroupAndPeakSumColumns()
@@ -45,16 +43,16 @@ namespace DataBrowser.Tests
                             new Column.PeakSumming.TimeStart(0, "Light ends"), new Column.PeakSumming.TimeEnd(0, "Light ends"), new Column.PeakSumming.Amount(0, "Light ends"),
                             new Column.PeakSumming.Area(0, "Light ends"), new Column.PeakSumming.Height(0, "Light ends"), new Column.PeakSumming.Signal(0, "Light ends")
                         }.Select(c => Value(c, "Run2")));
-                    var header = Run("Run3").Header;
+                    var header = Ui.Run("Run3").Header;
                     Assert.Equal(("DEF", 2, 3, 1.5, 2.0, 1.0, 5.0, 1.02, 1.0),
                         (header.DaMethodFileName, header.InjectionCount, header.SequenceLine, header.SampleAmount, header.Dilution, header.Multiplier, header.IstdAmount, header.ActInjVolume, header.InjVolume));
                     // Run3 has PeakSumCalc only, and no ISTD table; its propane peak is not detected
-                    Assert.Equal(20.5, Run("Run3").PeakSummingDict["Light ends"].Ppm);
+                    Assert.Equal(20.5, Ui.Run("Run3").PeakSummingDict["Light ends"].Ppm);
                     Assert.Contains(Logging.Items, l => l.Message.StartsWith("Unable to load table: ISTD from ChromRes[1]"));
                     Assert.Equal("", Value(new Column.Compound.Amount(0, "Propane"), "Run3"));
                     // links resolve across tables: the peak's integration results come from ChromReg
-                    Assert.Equal(2580.0, Run("Run1").CompoundsDict["Ethane"].MainPeak.IntResults.Area);
-                    Assert.Equal("Propane", Run("Run1").CompoundsDict["Methane"].Istd.Compound.Name);
+                    Assert.Equal(2580.0, Ui.Run("Run1").CompoundsDict["Ethane"].MainPeak.IntResults.Area);
+                    Assert.Equal("Propane", Ui.Run("Run1").CompoundsDict["Methane"].Istd.Compound.Name);
                 }
             }
         }
@@ -113,8 +111,8 @@ namespace DataBrowser.Tests
                 using (var form = new FormMain())
                 {
                     form.LoadData("data", false, true, false);
-                    var run1 = Run("Run1");
-                    var run2 = Run("Run2");
+                    var run1 = Ui.Run("Run1");
+                    var run2 = Ui.Run("Run2");
                     var res = ws["data/Run1.D/ChromRes.REG"];
                     File.WriteAllText(res, File.ReadAllText(res).Replace("Ethane|19.85|", "Ethane|21.5|"));
                     File.SetLastWriteTime(res, DateTime.Now.AddMinutes(1));
@@ -123,9 +121,9 @@ namespace DataBrowser.Tests
 
                     Data.Instance.Load(null, false, true, false, false);
 
-                    Assert.NotSame(run1, Run("Run1"));
-                    Assert.Same(run2, Run("Run2"));
-                    Assert.Equal(21.5, Run("Run1").CompoundsDict["Ethane"].Amount);
+                    Assert.NotSame(run1, Ui.Run("Run1"));
+                    Assert.Same(run2, Ui.Run("Run2"));
+                    Assert.Equal(21.5, Ui.Run("Run1").CompoundsDict["Ethane"].Amount);
                 }
             }
         }

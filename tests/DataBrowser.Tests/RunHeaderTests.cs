@@ -9,8 +9,6 @@ namespace DataBrowser.Tests
 {
     public class RunHeaderTests
     {
-        private static DataFile Run(string name) => Data.Instance.Single(d => d.FileName == name);
-
         [Fact]
         public void LoadListsTheRunsWithTheirHeaders()
         {
@@ -22,17 +20,17 @@ namespace DataBrowser.Tests
                     form.LoadData("data", false, false, false);
 
                     Assert.Equal(new[] { "Run1", "Run2", "Run3", "Run4", "Run5" }, Data.Instance.Select(d => d.FileName).OrderBy(n => n));
-                    var xml = Run("Run1").Header;
+                    var xml = Ui.Run("Run1").Header;
                     Assert.Equal(("Calibration Std 1", "Level 1 standard", 1, "P1-A1", "MS_SCAN", "Anna", "BC-1001"),
                         (xml.SampleName, xml.SampleInfo, xml.Vial, xml.Position, xml.AcquisitionMethodFileName, xml.AcquisitionOperator, xml.ActualBarcode));
-                    var ms = Run("Run2").Header;
+                    var ms = Ui.Run("Run2").Header;
                     Assert.Equal(("Sample 2", 2, "2", "MS_SIM", "Ben", "BC-1002", new DateTime(2026, 11, 20, 9, 0, 0)),
                         (ms.SampleName, ms.Vial, ms.Position, ms.AcquisitionMethodFileName, ms.AcquisitionOperator, ms.ActualBarcode, ms.AcquisitionTime));
-                    var uv = Run("Run4");
+                    var uv = Ui.Run("Run4");
                     Assert.Equal(("Sample 4", 8260, "P2-B5", "Dirk", "GC 6890"), (uv.Header.SampleName, uv.Header.Vial, uv.Header.Position, uv.Header.AcquisitionOperator, uv.Header.InstrumentName));
                     Assert.Equal(new DateTime(2026, 11, 20, 10, 0, 0, DateTimeKind.Local).ToUniversalTime(), uv.Header.AcquisitionTime);
                     Assert.Equal(("Check baseline", true), (uv.Comment, uv.Rejected));
-                    Assert.Null(Run("Run5").Header.SampleName);
+                    Assert.Null(Ui.Run("Run5").Header.SampleName);
                     Assert.Contains(Logging.Items, l => l.Message == " Failed FID1A.ch");
                 }
             }
@@ -53,12 +51,12 @@ namespace DataBrowser.Tests
                 {
                     form.LoadData("data", false, false, false);
 
-                    Assert.Equal("Calibration Std 1", Run("Run1").Header.SampleName);
-                    var ch = Run("Run3").Header;
+                    Assert.Equal("Calibration Std 1", Ui.Run("Run1").Header.SampleName);
+                    var ch = Ui.Run("Run3").Header;
                     Assert.Equal(("Sample 3 (sample.xml)", "Spiked matrix", "P1-A-03", 12, "DEF"),
                         (ch.SampleName, ch.SampleInfo, ch.Position, ch.Vial, ch.AcquisitionMethodFileName));
                     Assert.Equal("Batch 7, river water, \\filtered 0.45 um" + Environment.NewLine + "Second line" + Environment.NewLine,
-                        Run("Run4").Header.SampleInfo);
+                        Ui.Run("Run4").Header.SampleInfo);
                 }
             }
         }

@@ -30,19 +30,25 @@ namespace DataBrowser.Tests
             typeof(Control).GetMethod(method, Hidden, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e })
             ;
 
+        /// <summary>The loaded run of that folder name.</summary>
+        public static DataFile Run(string name) => Data.Instance.Single(d => d.FileName == name);
+
         public static int Row(iGrid grid, string run) =>
             Enumerable.Range(0, grid.Rows.Count).Single(r => ((DataFile)grid.Rows[r].Tag).FileName == run);
 
         public static iGCol Col(iGrid grid, string key) => grid.Cols[key];
 
-        /// <summary>Scrolls the column into view and gives a point inside it, in a data row or the bottom header row.</summary>
+        /// <summary>
+        /// Scrolls the column into view and gives the point dx into it, in a data row or the bottom
+        /// header row.
+        /// </summary>
         public static Point Point(iGrid grid, iGCol col, int row = -1, int dx = 4, bool keepScroll = false)
         {
             for (var scroll = keepScroll ? grid.HScrollBar.Value : 0; ; scroll += 40)
             {
                 grid.HScrollBar.Value = scroll;
                 for (int x = 0; x < grid.ClientSize.Width - 20; x++)
-                    if (grid.Cols.FromX(x) == col)
+                    if (grid.Cols.FromX(x) == col && x + dx < grid.ClientSize.Width - 20 && grid.Cols.FromX(x + dx) == col)
                         return new Point(x + dx, row < 0
                             ? grid.Header.Height * grid.Header.Rows.Count - 4
                             : grid.Header.Height * grid.Header.Rows.Count + row * (grid.Font.Height + 5) + 4);
