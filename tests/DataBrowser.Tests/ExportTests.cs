@@ -141,34 +141,31 @@ namespace DataBrowser.Tests
                 var saved = File.ReadAllText(Workstation.SettingsFile);
                 File.WriteAllText(ws["temp/db1.ini"], "[Data]\nPath=data\n[Action]\nExportAndClose=true\n");
 
-                Assert.True(ws.Start());
-                Assert.True(ChemStationMultitechnique.ExportAndClose);
-                using (var form = new FormMain())
+                // the program's start: the form loads, exports and closes by itself
+                bool StartCloses()
                 {
-                    var closed = false;
-                    form.FormClosed += (s, e) => closed = true;
-                    form.Show();
-                    Application.DoEvents();
-
-                    Assert.True(closed);
-                    var (cells, _) = ReadSheet(ws["lims/data.xlsx"]);
-                    Assert.Equal("Amount", cells["C3"]);
-                    Assert.Equal(saved, File.ReadAllText(Workstation.SettingsFile));
+                    ws.Start();
+                    using (var form = new FormMain())
+                    {
+                        var closed = false;
+                        form.FormClosed += (s, e) => closed = true;
+                        form.Show();
+                        Application.DoEvents();
+                        return closed;
+                    }
                 }
+
+                Assert.True(StartCloses());
+                Assert.True(ChemStationMultitechnique.ExportAndClose);
+                var (cells, _) = ReadSheet(ws["lims/data.xlsx"]);
+                Assert.Equal("Amount", cells["C3"]);
+                Assert.Equal(saved, File.ReadAllText(Workstation.SettingsFile));
 
                 // without a LIMS folder it closes all the same and exports nothing
                 File.Delete(ws["lims/data.xlsx"]);
                 Directory.Delete(ws["lims"]);
-                ws.Start();
-                using (var form = new FormMain())
-                {
-                    var closed = false;
-                    form.FormClosed += (s, e) => closed = true;
-                    form.Show();
-                    Application.DoEvents();
-                    Assert.True(closed);
-                    Assert.Empty(Directory.GetFiles(ws["data"], "*.xlsx"));
-                }
+                Assert.True(StartCloses());
+                Assert.Empty(Directory.GetFiles(ws["data"], "*.xlsx"));
             }
         }
     }
