@@ -897,7 +897,8 @@ namespace DataBrowser
                 excel.Save(filePath);
 
                 if (Settings.Default.OpenExport)
-                    Process.Start(filePath);
+                    try { Process.Start(filePath); }
+                    catch (Exception ex) { Logging.Error(ex.Message); }
             }
             else
             {
@@ -971,7 +972,8 @@ namespace DataBrowser
             File.Copy(localPath, Path.Combine(Settings.Default.LimsPath, Path.GetFileName(localPath)));
 
             if (Settings.Default.OpenExport)
-                Process.Start(localPath);
+                try { Process.Start(localPath); }
+                catch (Exception ex) { Logging.Error(ex.Message); }
         }
 
         void grid_ColHdrMouseDown(object sender, iGColHdrMouseDownEventArgs e)

@@ -45,7 +45,7 @@ namespace DataBrowser
 				timerMonitor.Stop();
 				timerUpdateData.Stop();
 			}
-			else if (!String.IsNullOrWhiteSpace(ChemStationMultitechnique.ParameterDataPath))
+			if (!String.IsNullOrWhiteSpace(ChemStationMultitechnique.ParameterDataPath))
 			{
 				Settings.Default.DataPath = ChemStationMultitechnique.ParameterDataPath;
 			}

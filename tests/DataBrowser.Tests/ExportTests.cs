@@ -45,7 +45,6 @@ namespace DataBrowser.Tests
             using (var ws = new Workstation())
             {
                 ws.Start();
-                Settings.Default.OpenExport = false;
                 using (var form = new FormMain())
                 {
                     form.LoadData("data", false, true, false);
@@ -54,6 +53,9 @@ namespace DataBrowser.Tests
 
                     Click(form, "Export to Excel");
 
+                    // opening it (OpenExport on) fails here: logged, and the window stays
+                    Assert.Contains(Logging.Items, l => l.Method == "ExportToExcel" && l.Severity == Severity.Error);
+                    Assert.True(form.Visible);
                     var xlsx = Directory.GetFiles(ws["data"], "data_*.xlsx").Single();
                     Assert.Matches(@"data_\d{14}\.xlsx$", xlsx);
                     var (cells, merges) = ReadSheet(xlsx);
@@ -96,7 +98,6 @@ namespace DataBrowser.Tests
             using (var ws = new Workstation())
             {
                 ws.Start();
-                Settings.Default.OpenExport = false;
                 Settings.Default.LimsPath = Directory.CreateDirectory(ws["lims"]).FullName;
                 using (var form = new FormMain())
                 {
@@ -111,6 +112,7 @@ namespace DataBrowser.Tests
 
                     Click(form, "Export to LIMS");
 
+                    Assert.Contains(Logging.Items, l => l.Method == "ExportToLims" && l.Severity == Severity.Error);
                     var csv = Directory.GetFiles(ws["data"], "data*.csv").Single();
                     Assert.Matches(@"data\d{14}\.csv$", csv);
                     Assert.Equal(new[]
@@ -133,9 +135,8 @@ namespace DataBrowser.Tests
         {
             using (var ws = new Workstation())
             {
-                // an earlier normal start left the data path and the LIMS folder in the settings
+                // an earlier start saved the LIMS folder but no data path
                 ws.Start();
-                Settings.Default.DataPath = "data";
                 Settings.Default.LimsPath = Directory.CreateDirectory(ws["lims"]).FullName;
                 Settings.Default.Save();
                 var saved = File.ReadAllText(Workstation.SettingsFile);
