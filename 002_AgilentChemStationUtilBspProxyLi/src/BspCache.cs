@@ -230,7 +230,8 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 			OverlapResult r = BspInterop.BspOverlap(subjectItem1.m_subject, System.IntPtr.Zero, subjectItem2.m_subject, System.IntPtr.Zero);
 
       bnType bntype1,bntype2;
-      if (!MapBnType(subjectItem1.m_type, out bntype1, subjectItem2.m_type, out bntype2 ))
+      // The older item (the second) gives the first table index.
+      if (!MapBnType(subjectItem2.m_type, out bntype1, subjectItem1.m_type, out bntype2 ))
         return;
       ErrorCode errCode;
 			switch (r)

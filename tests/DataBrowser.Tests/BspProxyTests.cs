@@ -145,6 +145,19 @@ namespace DataBrowser.Tests
 
             cache.BspNotify(NotificationType.CHANGED, Cell().ToString(), "");
             Assert.Equal("notify " + Cell(), Server().Last());
+
+            // a table made and removed in one lock sends nothing; removed and made again, a change
+            void Locked(NotificationType older, NotificationType newer)
+            {
+                cache.Lock();
+                cache.BspNotify(older, Table().ToString(), "");
+                cache.BspNotify(newer, Table().ToString(), "");
+                cache.Unlock();
+            }
+            Locked(NotificationType.BASE, NotificationType.REMOVED);
+            Assert.Equal(2, Server().Length);
+            Locked(NotificationType.REMOVED, NotificationType.BASE);
+            Assert.Equal(new[] { "notify " + Table(), "notify " + Cell(), "notify " + Table() }, Server());
         }
 
         [Fact]
