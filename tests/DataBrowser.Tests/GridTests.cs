@@ -125,16 +125,18 @@ namespace DataBrowser.Tests
                     Ui.MenuItem(review, "menuSamples", "&Fill down").PerformClick();
                     Assert.Equal("Check baseline", Comment(1));
 
-                    grid.SelectAllCells(false);
-                    grid.Cells[0, comment].Selected = true;
+                    // two rows copied give one line each
+                    ((DataFile)grid.Rows[1].Tag).Comment = "Second";
                     Ui.MenuItem(review, "menuSamples", "&Copy").PerformClick();
                     grid.SelectAllCells(false);
                     grid.Cells[2, comment].Selected = true;
                     Ui.MenuItem(review, "menuSamples", "&Paste").PerformClick();
-                    Assert.Equal("Check baseline", Comment(2));
+                    Assert.Equal(("Check baseline", "Second"), (Comment(2), Comment(3)));
 
+                    grid.SelectAllCells(false);
+                    grid.Cells[2, comment].Selected = true;
                     Ui.MenuItem(review, "menuSamples", "Delete").PerformClick();
-                    Assert.Equal("", Comment(2));
+                    Assert.Equal(("", "Second"), (Comment(2), Comment(3)));
                     Assert.Equal("Check baseline", Comment(0));
                 }
             }

@@ -62,6 +62,24 @@ namespace DataBrowser.Tests
         }
 
         [Fact]
+        public void SubFoldersAreSearchedOnlyWhenAsked()
+        {
+            using (var ws = new Workstation())
+            {
+                ws.Start();
+                Directory.CreateDirectory(ws["data/archive"]);
+                Directory.Move(ws["data/Run5.D"], ws["data/archive/Run5.D"]);
+                using (var form = new FormMain())
+                {
+                    form.LoadData("data", false, false, false);
+                    Assert.Equal(new[] { "Run1", "Run2", "Run3", "Run4" }, Data.Instance.Select(d => d.FileName).OrderBy(n => n));
+                    form.LoadData("data", true, false, false);
+                    Assert.Equal(Path.Combine("data", "archive", "Run5.D"), Ui.Run("Run5").FilePath);
+                }
+            }
+        }
+
+        [Fact]
         public void AnExpiredCopyListsAtMostFiveRuns()
         {
             using (var ws = new Workstation())

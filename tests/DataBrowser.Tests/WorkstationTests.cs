@@ -176,7 +176,8 @@ namespace DataBrowser.Tests
                 }
 
                 Assert.True(ws.Start());
-                Assert.Equal((1, ws["lims"], true, false), (Settings.Default.AmountDecimal, Settings.Default.LimsPath, Settings.Default.SubFolders, Settings.Default.UpgradeRequired));
+                // defaults written as empty elements read as empty text, or keep their default
+                Assert.Equal((1, ws["lims"], true, false, "", true), (Settings.Default.AmountDecimal, Settings.Default.LimsPath, Settings.Default.SubFolders, Settings.Default.UpgradeRequired, Settings.Default.FindText, Settings.Default.OpenExport));
             }
         }
 

@@ -36,7 +36,7 @@ namespace DataBrowser.DataFileSpace
             if (!string.IsNullOrWhiteSpace(path))
             {
                 newFileNames = new List<string>();
-                AddDataFiles(path, newFileNames);
+                AddDataFiles(path, newFileNames, subFolders);
             }
             if (AboutBox.Expired)
                 newFileNames = newFileNames.Take(5).ToList();
@@ -121,10 +121,10 @@ namespace DataBrowser.DataFileSpace
         }
 
         /// <summary>
-        /// Recursively collects folders ending in .D; such folders are not searched further, and .M
-        /// and .VAL folders are skipped entirely.
+        /// Collects folders ending in .D and, with subFolders, searches the other folders further;
+        /// .D folders are not searched further, and .M and .VAL folders are skipped entirely.
         /// </summary>
-        private static void AddDataFiles(string path, IList<string> files)
+        private static void AddDataFiles(string path, IList<string> files, bool subFolders)
         {
             try
             {
@@ -147,7 +147,7 @@ namespace DataBrowser.DataFileSpace
                         }
                     }
 
-                    AddDataFiles(s, files);
+                    if (subFolders) AddDataFiles(s, files, true);
                 }
             }
             catch (UnauthorizedAccessException)

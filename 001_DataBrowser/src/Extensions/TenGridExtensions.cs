@@ -396,13 +396,13 @@ namespace DataBrowser.Extensions
 						// "a\tb" rather than "a\tb\t\r\n" is copied.
 						selText = selText.Substring(0, selText.Length - 1);
 					}
-					selText += Environment.NewLine;
+					selText += "\r\n";
 	                hadSelection = true;
 				}
 
 				if (hadSelection)
 				{
-					selText = selText.Substring(0, selText.Length - Environment.NewLine.Length);
+					selText = selText.Substring(0, selText.Length - 2);
 				}
 				if (toClipboard)
 				{

@@ -129,6 +129,8 @@ namespace DataBrowser
                 {
                     // No external resources are resolved while reading the file.
                     reader.XmlResolver = null;
+                    // Whitespace between elements is skipped, so each read starts at an element.
+                    reader.WhitespaceHandling = WhitespaceHandling.None;
 
                     try
                     {
@@ -142,14 +144,11 @@ namespace DataBrowser
                             {
                                 try
                                 {
-                                    reader.ReadStartElement(value.Name);
-
-                                    value.SerializedValue = reader.ReadContentAsObject();
+                                    // An empty element reads as an empty value.
+                                    value.SerializedValue = reader.ReadElementContentAsObject(value.Name, "");
                                     // Setting Deserialized to false makes the settings framework
                                     // deserialize from SerializedValue when the value is accessed.
                                     value.Deserialized = false;
-
-                                    reader.ReadEndElement();
                                 }
                                 catch (XmlException exception)
                                 {
