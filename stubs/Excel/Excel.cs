@@ -13,7 +13,7 @@ namespace Infragistics.Documents.Excel
 {
     public enum WorkbookFormat { Excel2007 }
 
-    public enum ExcelDefaultableBoolean { Default, True, False }
+    public enum ExcelDefaultableBoolean { False }
 
     public class Workbook
     {
@@ -32,11 +32,7 @@ namespace Infragistics.Documents.Excel
                 var stylesPart = workbookPart.AddNewPart<WorkbookStylesPart>();
                 stylesPart.Stylesheet = new Stylesheet(
                     new Fonts(new Font()), new Fills(new Fill(new PatternFill { PatternType = PatternValues.None })),
-                    new Borders(new Border()), new CellFormats(new CellFormat(), new CellFormat
-                    {
-                        ApplyAlignment = true,
-                        Alignment = new Alignment { WrapText = true }
-                    }));
+                    new Borders(new Border()), new CellFormats(new CellFormat()));
                 var sheets = workbookPart.Workbook.AppendChild(new Sheets());
                 uint sheetId = 1;
                 foreach (var worksheet in Worksheets)
@@ -51,7 +47,7 @@ namespace Infragistics.Documents.Excel
 
     public class WorksheetCollection : List<Worksheet>
     {
-        public new Worksheet Add(string name)
+        public Worksheet Add(string name)
         {
             var sheet = new Worksheet(name);
             base.Add(sheet);
@@ -86,8 +82,6 @@ namespace Infragistics.Documents.Excel
                     var xCell = value is string text
                         ? new Cell { CellReference = reference, DataType = CellValues.InlineString, InlineString = new InlineString(new Text(text)) }
                         : new Cell { CellReference = reference, CellValue = new CellValue(System.Convert.ToDouble(value).ToString("R", CultureInfo.InvariantCulture)) };
-                    if (cell.Value.CellFormat.WrapText == ExcelDefaultableBoolean.True)
-                        xCell.StyleIndex = 1;
                     xRow.Append(xCell);
                 }
                 data.Append(xRow);
@@ -179,7 +173,6 @@ namespace Infragistics.Documents.Excel
         /// <summary>The region's value goes to its top-left cell.</summary>
         public object Value
         {
-            get => _sheet.Rows[FirstRow].Cells[FirstColumn].Value;
             set => _sheet.Rows[FirstRow].Cells[FirstColumn].Value = value;
         }
     }

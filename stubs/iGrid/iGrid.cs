@@ -13,12 +13,12 @@ using System.Windows.Forms;
 
 namespace TenTec.Windows.iGridLib
 {
-    public enum iGBool { NotSet, True, False }
-    public enum iGBorderStyle { None, Simple, Flat }
-    public enum iGSelectionMode { None, One, MultiSimple, MultiExtended }
+    public enum iGBool { NotSet, True }
+    public enum iGBorderStyle { None, Simple }
+    public enum iGSelectionMode { MultiExtended }
     [Flags] public enum iGLayoutFlags { None = 0 }
     public enum iGSortOrder { None, Ascending, Descending }
-    public enum iGSortType { None, ByText, Custom }
+    public enum iGSortType { None, Custom }
     public enum iGContentAlignment { MiddleLeft, MiddleCenter, MiddleRight }
     public enum iGCellType { Text, CheckBoxReadOnlyWhenEnabled }
 
@@ -514,7 +514,7 @@ namespace TenTec.Windows.iGridLib
 
     public class iGCellDynamicContentsEventArgs : EventArgs
     {
-        public iGCellDynamicContentsEventArgs(int rowIndex, int colIndex)
+        internal iGCellDynamicContentsEventArgs(int rowIndex, int colIndex)
         {
             RowIndex = rowIndex;
             ColIndex = colIndex;
@@ -590,14 +590,10 @@ namespace TenTec.Windows.iGridLib
 
     public class iGCellMouseMoveEventArgs : EventArgs
     {
-        public int RowIndex { get; internal set; }
-        public int ColIndex { get; internal set; }
     }
 
     public class iGCellDoubleClickEventArgs : EventArgs
     {
-        public int RowIndex { get; internal set; }
-        public int ColIndex { get; internal set; }
     }
 
     public delegate void iGCellDynamicContentsEventHandler(object sender, iGCellDynamicContentsEventArgs e);
@@ -663,7 +659,7 @@ namespace TenTec.Windows.iGridLib
         public TextBox TextBox { get; }
         public bool ReadOnly { get; set; }
         public bool IsEditing => _editCell != null;
-        public new iGBorderStyle BorderStyle { get; set; }
+        public iGBorderStyle BorderStyle { get; set; }
         public iGSelectionMode SelectionMode { get; set; }
         public bool HighlightSelCells { get; set; } = true;
         public Color SelCellsBackColor { get; set; } = SystemColors.Highlight;
@@ -1047,7 +1043,7 @@ namespace TenTec.Windows.iGridLib
                 ColHdrMouseMove?.Invoke(this, new iGColHdrMouseMoveEventArgs { ColIndex = hit.Col.Index });
             else if (hit.Row >= 0)
             {
-                CellMouseMove?.Invoke(this, new iGCellMouseMoveEventArgs { RowIndex = hit.Row, ColIndex = hit.Col.Index });
+                CellMouseMove?.Invoke(this, new iGCellMouseMoveEventArgs());
                 if (_selectingWithMouse && e.Button == MouseButtons.Left && _anchor != null)
                 {
                     var cell = Cells[hit.Row, hit.Col.Index];
@@ -1100,7 +1096,7 @@ namespace TenTec.Windows.iGridLib
             var hit = HitTest(e.Location);
             if (hit.Row < 0 || hit.Col == null || e.Button != MouseButtons.Left)
                 return;
-            CellDoubleClick?.Invoke(this, new iGCellDoubleClickEventArgs { RowIndex = hit.Row, ColIndex = hit.Col.Index });
+            CellDoubleClick?.Invoke(this, new iGCellDoubleClickEventArgs());
             if (hit.Col.CellStyle.Type != iGCellType.CheckBoxReadOnlyWhenEnabled)
                 StartEdit(Cells[hit.Row, hit.Col.Index], null);
         }

@@ -1,7 +1,7 @@
 /* Stand-in for the Windows user32.dll, which Mono on Linux lacks: the functions the project calls.
  * It has no window manager of its own: SendMessage goes to the callback that the WinSDKLib
  * stand-in registers for its message windows (0 for any other window, and before it registers),
- * ShowWindow changes nothing, and IsWindow knows the broadcast server's window and, through the
+ * and IsWindow knows the broadcast server's window and, through the
  * callback, the message windows. Built together with the hpbsp_01 stand-in into one library, which
  * the build links as libuser32.so, libUser32.so and libhpbsp_01.so, the names Mono looks for. */
 #include <stdint.h>
@@ -24,8 +24,6 @@ intptr_t SendMessage(intptr_t hwnd, int msg, intptr_t wparam, intptr_t lparam)
 {
     return send_callback ? send_callback(hwnd, msg, wparam, lparam) : 0;
 }
-
-int ShowWindow(intptr_t hwnd, unsigned int command) { return 0; }
 
 int IsWindow(intptr_t hwnd)
 {

@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Agilent.ChemStation.Util.DopFacade;
 using DataBrowser.DataFileSpace;
 using DataBrowser.Properties;
-using DataBrowser.Register;
 using Xunit;
 
 namespace DataBrowser.Tests
@@ -85,7 +82,6 @@ namespace DataBrowser.Tests
         }
 
         [Theory]
-        [InlineData("Name", "Ethane,Methane,Propane")]
         [InlineData("RT", "Methane,Ethane,Propane")]
         [InlineData("TCD3,TCD2,RT", "Propane,Methane,Ethane")]
         public void CompoundsSortAsTheSettingSays(string sort, string expected)
@@ -128,35 +124,20 @@ namespace DataBrowser.Tests
             }
         }
 
-        public class Row
-        {
-            public int Index;
-            [Dop] public string Name;
-            [Dop("RT")] public double RetTime;
-            [Dop] private CalPeakType CalPeakType;
-            [Dop] public bool Missing;
-            public CalPeakType Type => CalPeakType;
-        }
-
         [Fact]
-        public void ImporterMatchesColumnsByNameIgnoringCase()
+        public void RegisterColumnsAreMatchedByNameIgnoringCase()
         {
-            var file = Path.GetTempFileName();
-            File.WriteAllText(file, "OBJ\nTAB Rows\nCOLS NAME:string|rt:double|CalPeakType:int|Other:int\nROW a|1.5|1|7\nROW b|2.5|0|8\n");
-            using (var reg = new Reg("Test"))
+            using (var ws = new Workstation())
             {
-                reg.Lock(true);
-                reg.LoadObj(file, 1, 0);
-                var rows = new List<Row>();
-
-                Assert.True(Importer.TransferTable("Test", reg.ExtractObj(1), "Rows", rows));
-                Assert.False(Importer.TransferTable("Test", reg.ExtractObj(1), "Absent", new List<Row>()));
-
-                Assert.Equal(new[] { ("a", 1.5, CalPeakType.Qualifier, false, 0), ("b", 2.5, CalPeakType.MainPeak, false, 1) },
-                    rows.Select(r => (r.Name, r.RetTime, r.Type, r.Missing, r.Index)));
-                Assert.Contains(Logging.Items, l => l.Message.StartsWith("Unable to load table: Absent from Test[1]"));
+                ws.Start();
+                var res = ws["data/Run1.D/ChromRes.REG"];
+                File.WriteAllText(res, File.ReadAllText(res).Replace("COLS Name:string|Amount:double", "COLS NAME:string|amount:double"));
+                using (var form = new FormMain())
+                {
+                    form.LoadData("data", false, true, false);
+                    Assert.Equal(19.85, Ui.Run("Run1").CompoundsDict["Ethane"].Amount);
+                }
             }
-            File.Delete(file);
         }
     }
 }

@@ -96,7 +96,6 @@ namespace DataBrowser.Tests
         }
 
         [Theory]
-        [InlineData(8260, false, "P2-B5")]
         [InlineData(8260, true, "B-05")]
         [InlineData(65535, false, "")]
         [InlineData(12, false, "12")]

@@ -146,6 +146,7 @@ namespace DataBrowser.Tests
                     File.WriteAllText(update, $"[UPDATE]\nFILE={run2}\nTIME=0\n");
                     var loaded = Data.Instance;
                     Invoke(form, "TimerMonitor_Tick", null, EventArgs.Empty);
+                    Thread.Sleep(600);
                     Invoke(form, "TimerUpdateData_Tick", null, EventArgs.Empty);
                     Assert.Same(loaded, Data.Instance);
                     Assert.Null(form.CurrentDataFile);
