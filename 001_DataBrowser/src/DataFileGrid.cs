@@ -32,6 +32,10 @@ namespace DataBrowser
         Data _data;
         iGColHdr _lastMouseDownHeaderCell;
         /// <summary>
+        /// The open data file's bold font, made at its first formatting and kept.
+        /// </summary>
+        Font _boldFont;
+        /// <summary>
         /// Every column id created in the last rebuild, including template ids.
         /// </summary>
         readonly List<string> _columnIdsAll;
@@ -620,7 +624,7 @@ namespace DataBrowser
             var backColor = GetCellBackColor(cell);
             // The file currently open in the main form is shown in bold.
             if (string.Equals(((DataFile) row.Tag).FilePath, FormMain.Instance.CurrentDataFile))
-                e.Font = new Font(e.Font, FontStyle.Bold);
+                e.Font = _boldFont ??= new Font(e.Font, FontStyle.Bold);
             e.BackColor = backColor;
             // Text color is derived from the background so it stays readable.
             e.ForeColor = backColor.ContrastColor();
@@ -1006,9 +1010,9 @@ namespace DataBrowser
             // Negative indexes are ignored.
             if (colIndex < 0) return;
 
+            grid.Cols.Cast<iGCol>().ForEach(c => { c.AllowMoving = true; });
             grid.Cols[0].AllowMoving = false;
             grid.Cols[1].AllowMoving = false;
-            grid.Cols.Cast<iGCol>().ForEach(c => { c.AllowMoving = true; });
 
             // Within the header row 1 group (one section item), columns are movable only when more
             // than one of them is visible.

@@ -18,6 +18,8 @@ namespace DataBrowser
         private TreeViewEventHandler _onNodeSelected;
         private bool _isDoubleClick;
         private int _selectCount;
+        private Font _fontRegular;
+        private Font _fontBold;
         public Stopwatch Stopwatch = new Stopwatch();
         private const int WmVscroll = 0x115;
         private const int SbLineup = 0;
@@ -39,7 +41,7 @@ namespace DataBrowser
                 TreeNode node = tv.SelectedNode;
                 return node == null ? null : node.FileSystemPath();
             }
-            set { Refresh(); }
+            set { SelectPath(value); }
         }
 
         public void SelectPath(string path)
@@ -121,7 +123,9 @@ namespace DataBrowser
         private void PerformContextualDefaultAction()
         {
             var node = tree.SelectedNode;
-            if (node == null) return;
+            // Directory.Exists returns false for null, so no selection and a folder that is gone
+            // or a drive that is not ready do nothing.
+            if (!Directory.Exists(node?.FileSystemPath())) return;
 
             if (node.HasDataFiles() || node.IsMethod())
                 OnNodeSelected(new TreeViewEventArgs(node));
@@ -310,7 +314,7 @@ namespace DataBrowser
         private void tsmiListFiles_Click(object sender, EventArgs e)
         {
             var node = tree.SelectedNode;
-            if (node == null) return;
+            if (!Directory.Exists(node?.FileSystemPath())) return;
             // With the SubFolders setting on, folders without data files of their own can be
             // listed too.
             if (!(node.HasDataFiles() || Properties.Settings.Default.SubFolders)) return;
@@ -327,8 +331,9 @@ namespace DataBrowser
 
         private void menuContext_Opening(object sender, CancelEventArgs e)
         {
-            var fontRegular = new Font(tsmiListDataFiles.Font, FontStyle.Regular);
-            var fontBold = new Font(tsmiListDataFiles.Font, FontStyle.Bold);
+            // The two fonts are made at the first opening and kept for the next ones.
+            var fontRegular = _fontRegular ??= new Font(tsmiListDataFiles.Font, FontStyle.Regular);
+            var fontBold = _fontBold ??= new Font(tsmiListDataFiles.Font, FontStyle.Bold);
             // Every item is reset to regular first, so only the current default action is bold,
             // and none is bold when the node is not an existing folder.
             menuContext.Items.Cast<ToolStripItem>().ForEach(i => i.Font = fontRegular);

@@ -413,14 +413,13 @@ namespace DataBrowser
 						LoadData(ChemStationMultitechnique.ParameterDataPath, false, true, false);
 						_dataFileExport.ExportToExcel(false);
 					}
-					// Close is called whether or not the export ran.
-					Close();
-					
 				}
 				catch (Exception exception)
 				{
 					Logging.Critical("ExportAndClose", exception, "FormMain_Load");
 				}
+				// Close is called whether or not the export ran or failed.
+				Close();
 			}
 		}
 

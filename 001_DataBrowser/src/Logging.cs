@@ -38,20 +38,26 @@ namespace DataBrowser
 
         private static void Add(Severity severity, string method, string message, Exception ex)
         {
-            // Once the list exceeds 2500 entries, the oldest entry is dropped on each add, so it
-            // holds at most 2501.
-            if (Items.Count > 2500)
-            {
-                Items.RemoveAt(0);
-            }
-
             if (ex != null)
             {
                 // Only the exception message is kept, without a stack trace.
                 message = message + " | Exception: " + ex.Message;
             }
 
-            Items.Add(new Log(severity, method, message));
+            // The entry is made outside the lock, as it waits for the UI thread's repaint, and the
+            // UI thread reads the list under the same lock.
+            var log = new Log(severity, method, message);
+            lock (Items)
+            {
+                // Once the list exceeds 2500 entries, the oldest entry is dropped on each add, so
+                // it holds at most 2501.
+                if (Items.Count > 2500)
+                {
+                    Items.RemoveAt(0);
+                }
+
+                Items.Add(log);
+            }
         }
 
 

@@ -25,12 +25,16 @@ namespace DataBrowser
         /// </summary>
         private void grid_CellDynamicContents(object sender, TenTec.Windows.iGridLib.iGCellDynamicContentsEventArgs e)
         {
-            if (e.RowIndex >= Logging.Items.Count)
+            Log l;
+            lock (Logging.Items)
             {
-                return;
-            }
+                if (e.RowIndex >= Logging.Items.Count)
+                {
+                    return;
+                }
 
-            Log l = Logging.Items[e.RowIndex];
+                l = Logging.Items[e.RowIndex];
+            }
 
             if (l == null)
             {

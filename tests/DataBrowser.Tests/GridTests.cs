@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using DataBrowser.DataFileSpace;
 using DataBrowser.Extensions;
@@ -138,6 +139,13 @@ namespace DataBrowser.Tests
                     Ui.MenuItem(review, "menuSamples", "Delete").PerformClick();
                     Assert.Equal(("", "Second"), (Comment(2), Comment(3)));
                     Assert.Equal("Check baseline", Comment(0));
+
+                    // a spreadsheet's lines end with a line break, which pastes no empty row
+                    Clipboard.SetText("Third\r\nFourth\r\n");
+                    grid.SelectAllCells(false);
+                    grid.Cells[1, comment].Selected = true;
+                    Ui.MenuItem(review, "menuSamples", "&Paste").PerformClick();
+                    Assert.Equal(("Third", "Fourth", "Second"), (Comment(1), Comment(2), Comment(3)));
                 }
             }
         }
@@ -239,6 +247,18 @@ namespace DataBrowser.Tests
                     Assert.Equal(new[] { "Warning", "LogbookShowsTheLogLive", "Something to see" },
                         new[] { "Severity", "Method", "Message" }.Select(k => grid.Cells[last, grid.Cols[k].Index].Text));
                 }
+
+                // two threads logging at once, past the list's limit, lose no entry and leave no hole
+                var failed = 0;
+                var threads = Enumerable.Range(0, 2).Select(_ => new Thread(() =>
+                {
+                    try { for (int i = 0; i < 100000; i++) Logging.Debug("From a thread"); }
+                    catch { Interlocked.Increment(ref failed); }
+                })).ToList();
+                threads.ForEach(t => t.Start());
+                while (threads.Any(t => t.IsAlive))
+                    Application.DoEvents();
+                Assert.Equal((0, 2501, 0), (failed, Logging.Items.Count, Logging.Items.Count(l => l == null)));
             }
         }
     }

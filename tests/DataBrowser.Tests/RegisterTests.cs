@@ -139,5 +139,22 @@ namespace DataBrowser.Tests
                 }
             }
         }
+
+        [Fact]
+        public void APeakWithoutASignalHasNoIntegrationResults()
+        {
+            using (var ws = new Workstation())
+            {
+                ws.Start();
+                var res = ws["data/Run1.D/ChromRes.REG"];
+                File.WriteAllText(res, File.ReadAllText(res).Replace("ROW 1.201|1.2|1510.0|302.0|0.042|2|", "ROW 1.201|1.2|1510.0|302.0|0.042|0|"));
+                using (var form = new FormMain())
+                {
+                    var run1 = new DataFile(ws["data/Run1.D"], true);
+                    Assert.Null(run1.CompoundsDict["Methane"].MainPeak.IntResults);
+                    Assert.Null(new Column.Compound.Signal(0, "Methane").GetValue(run1));
+                }
+            }
+        }
     }
 }

@@ -47,6 +47,9 @@ namespace DataBrowser.Tests
                 // a .ch run takes the position from WLS1.Sampler.scml and name and info from sample.xml
                 // (so sample.mac is not read); without sample.xml, sample.mac gives the info
                 File.Copy(ws["data/Run4.D/sample.mac"], ws["data/Run3.D/sample.mac"]);
+                // a date in no known format gives the file's time
+                var ch3 = ws["data/Run3.D/FID1A.ch"];
+                File.WriteAllText(ch3, File.ReadAllText(ch3).Replace("2026-11-20 09:30:00", "at noon"));
                 using (var form = new FormMain())
                 {
                     form.LoadData("data", false, false, false);
@@ -55,6 +58,7 @@ namespace DataBrowser.Tests
                     var ch = Ui.Run("Run3").Header;
                     Assert.Equal(("Sample 3 (sample.xml)", "Spiked matrix", "P1-A-03", 12, "DEF"),
                         (ch.SampleName, ch.SampleInfo, ch.Position, ch.Vial, ch.AcquisitionMethodFileName));
+                    Assert.Equal(File.GetLastWriteTime(ch3), ch.AcquisitionTime);
                     Assert.Equal("Batch 7, river water, \\filtered 0.45 um" + Environment.NewLine + "Second line" + Environment.NewLine,
                         Ui.Run("Run4").Header.SampleInfo);
                 }

@@ -115,6 +115,12 @@ namespace DataBrowser.Tests
                     Assert.Equal("List &data files", Bold());
                     Invoke(folderTree, "ProcessCmdKey", key, Keys.Space);
                     Assert.Equal(ws["data"], Settings.Default.DataPath);
+
+                    // a folder that is gone: the default action and List data files do nothing
+                    tree.SelectedNode = tree.Nodes.Add(ws["gone"]);
+                    Invoke(folderTree, "ProcessCmdKey", key, Keys.Return);
+                    Invoke(folderTree, "tsmiListFiles_Click", null, EventArgs.Empty);
+                    Assert.Equal(ws["data"], Settings.Default.DataPath);
                 }
             }
         }

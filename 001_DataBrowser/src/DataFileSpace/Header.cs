@@ -186,7 +186,7 @@ namespace DataBrowser.DataFileSpace
 
     /// <summary>
     /// Tries the invariant culture first and then German formatting; if both fail, time stays at
-    /// DateTime.MinValue and the method still returns true.
+    /// DateTime.MinValue and the method returns false.
     /// </summary>
     private static bool TryDateTime(string humanReadableDate, out DateTime time)
     {
@@ -197,7 +197,8 @@ namespace DataBrowser.DataFileSpace
         if (!DateTime.TryParse(humanReadableDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out result))
         {
           var culture = new CultureInfo("de-DE");
-          DateTime.TryParse(humanReadableDate, culture, DateTimeStyles.None, out result);
+          if (!DateTime.TryParse(humanReadableDate, culture, DateTimeStyles.None, out result))
+            return false;
         }
 
         // Local or unspecified times are converted to UTC so that every source stores
@@ -368,7 +369,7 @@ namespace DataBrowser.DataFileSpace
         Position = GetSamplePositionStringFromNumber(Vial);
         if (!TryDateTime(ch.DateTime, out AcquisitionTime))
         {
-          AcquisitionTime = File.GetLastWriteTime(ch);
+          AcquisitionTime = File.GetLastWriteTime(chfile.file);
         }
 
         return true;

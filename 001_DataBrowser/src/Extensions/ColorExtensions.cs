@@ -11,9 +11,8 @@ public static class ColorExtensions
 	{
 		// Weighted sum of channels, green heaviest; the range is 0 to 790.5.
 		double num = color.B * 0.8 + color.R * 1.0 + color.G * 1.3;
-		// Only pure black (sum 0) and bright colours above 500 get black text; everything else
-		// gets white.
-		if (1.0 <= num && num <= 500.0)
+		// Bright colours above 500 get black text; everything else, black included, gets white.
+		if (num <= 500.0)
 		{
 			return Color.White;
 		}

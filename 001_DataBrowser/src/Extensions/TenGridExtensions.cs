@@ -239,7 +239,8 @@ namespace DataBrowser.Extensions
 
         /// <summary>
         /// While editing, pasted text is flattened into the edit box. Otherwise rows split on CR
-        /// (LF is dropped when CR is present) and columns split on tab.
+        /// (LF is dropped when CR is present; a line break at the end starts no row) and columns
+        /// split on tab.
         /// </summary>
         public static void Paste(this iGrid grid)
         {
@@ -254,7 +255,7 @@ namespace DataBrowser.Extensions
             {
                 text = text.Replace("\n", "");
             }
-            var splitRows = text.Split('\r');
+            var splitRows = (text.EndsWith("\r") ? text.Substring(0, text.Length - 1) : text).Split('\r');
             int cols = 0;
             var splitRowCols = new List<List<string>>();
             foreach (var sr in splitRows)

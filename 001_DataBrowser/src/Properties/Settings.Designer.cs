@@ -288,6 +288,7 @@ namespace DataBrowser.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.SettingsProviderAttribute(typeof(global::DataBrowser.MySettingsProvider))]
         [global::System.Configuration.DefaultSettingValueAttribute("5")]
         public int R2Decimal {
             get {

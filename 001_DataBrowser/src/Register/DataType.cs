@@ -1,13 +1,10 @@
 namespace DataBrowser.Register
 {
-    /// <summary>
-    /// ABS and INT share the value 1, so converting 1 back to a name cannot tell them apart.
-    /// </summary>
     public enum DataType
     {
         UNK = 0,
         ABS = 1,
-        INT = 1,
+        INT = 2,
         TRANS = 3,
         FLUOR = 4,
         VOLT = 12,

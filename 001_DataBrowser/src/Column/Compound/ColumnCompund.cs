@@ -146,7 +146,7 @@ public class Signal : Compound
 		GetValue = delegate(DataFile file)
 		{
 			Register.ChromRes.Compound compound = GetCompound(file);
-			return ColumnDetail.FormatSignal(compound?.MainPeak.Signal.Desc);
+			return ColumnDetail.FormatSignal(compound?.MainPeak.Signal?.Desc);
 		};
 	}
 }

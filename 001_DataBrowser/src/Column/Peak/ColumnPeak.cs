@@ -90,9 +90,7 @@ public class Signal : Peak
 		GetValue = delegate(DataFile file)
 		{
 			Register.ChromRes.Peak peak = GetPeak(file);
-			// Unlike the summing and compound signal columns, this one does not guard a null
-			// Signal.
-			return (peak == null) ? null : ColumnDetail.FormatSignal(peak.Signal.Desc);
+			return (peak == null) ? null : ColumnDetail.FormatSignal(peak.Signal?.Desc);
 		};
 	}
 }

@@ -130,9 +130,9 @@ namespace DataBrowser.Register.ChromRes
             // The calibration peak index is offset by one: stored 1 selects CalPeaks[0].
             if (_iCalPeak > 0) CalPeak = data.CalPeaks[_iCalPeak - 1];
             // Retention and start time must both agree within 0.00001, which keeps apart rows that
-            // share an apex time. The first match wins. The result is null when there is no match
-            // or the signal has no raw counterpart.
-            IntResults = Signal.RegSignal
+            // share an apex time. The first match wins. The result is null when there is no match,
+            // no signal or the signal has no raw counterpart.
+            IntResults = Signal?.RegSignal
                 ?.IntResults.FirstOrDefault(r =>
                     Math.Abs(r.RetTime - MeasRetTime) < 0.00001 && Math.Abs(r.TimeStart - startTime) < 0.00001);
         }
