@@ -73,8 +73,8 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 		{
 			// The native call takes this length and may update it through the ref parameter.
 			short dim =0;
-			// If the native call throws, this value is returned, because the empty catch below
-			// swallows the exception.
+			// If the native call or the decoding of its result throws, this value is returned,
+			// because the catch below swallows the exception.
 			BspTypes.ErrorCode err = BspTypes.ErrorCode.ERR_SDC_INVALID_VALUE;
 			using (BspTypes.UnmanagedSubject uns1 = new BspTypes.UnmanagedSubject(subject1, IntPtr.Zero))
 			{
@@ -106,6 +106,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 						//try to ignore exceptions for now
 					catch
 					{
+						err = BspTypes.ErrorCode.ERR_SDC_INVALID_VALUE;
 					}
 				}
 			}
@@ -589,6 +590,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 			catch(Exception)
 			{
 				// Any exception from the native call is reported as a communication error.
+				Marshal.FreeHGlobal(allocatedPointerToDescription);
 				throw new BspServerException("BspServer: Couldn't communicate with BSP server!",  (int)BspTypes.ErrorCode.ERR_SDC_COMM_ERR);
 			}
 			finally
@@ -599,8 +601,9 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 			
 			if(rtnVal != 0)
 			{
-				// On a conversion error the allocated buffer is not freed here before the
-				// exception is thrown.
+				// On a conversion error the allocated buffer is freed before the exception is
+				// thrown.
+				Marshal.FreeHGlobal(allocatedPointerToDescription);
 				throw new BspServerException("BspServer: UnmanagedSubject Error!", rtnVal );
 			}
             return allocatedPointerToDescription;

@@ -219,14 +219,16 @@ namespace Agilent.ChemStation.Util.BspProxyLib
         : this(proxy)
         {
             Subject bspSub = null;
-            UnmanagedSubject bspUsub = new UnmanagedSubject(substr, proxy.HandleCp);
-            // Parses the string against the proxy's own handle. The no-proxy path in buildSubject
-            // passes IntPtr.Zero instead.
-            BspInterop.BspGetSubjectDescription(ref bspSub , bspUsub);
-   
-            // Keeps the unmanaged subject reachable until the native call returns, so the
-            // collector cannot reclaim it mid-call.
-            GC.KeepAlive(bspUsub);
+            using (UnmanagedSubject bspUsub = new UnmanagedSubject(substr, proxy.HandleCp))
+            {
+                // Parses the string against the proxy's own handle. The no-proxy path in buildSubject
+                // passes IntPtr.Zero instead.
+                BspInterop.BspGetSubjectDescription(ref bspSub , bspUsub);
+
+                // Keeps the unmanaged subject reachable until the native call returns, so the
+                // collector cannot reclaim it mid-call.
+                GC.KeepAlive(bspUsub);
+            }
 
             AddSubject (bspSub);
         }
@@ -266,12 +268,12 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                 // subject twice therefore registers it only once with the proxy.
                 if (!SubjectRegistered(sub))
                 {
-                    m_subjects.Add(sub);
-
-                    // The local add happens before proxy registration. If registration throws, the
-                    // catch swallows it and the subject remains in the list but unregistered.
+                    // Proxy registration happens before the local add. If registration throws,
+                    // the catch swallows it and the subject is not listed.
                     if (m_myProxy != null)
                         m_myProxy.RegisterSubject(sub, this);
+
+                    m_subjects.Add(sub);
                 }
             }
             catch

@@ -101,6 +101,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
         //sendmessage to postmessage in delegate call 
         #endregion
         private SortedList m_messageParameters;
+        private int m_nextKey;
         #region synchronization
         private static System.ComponentModel.ISynchronizeInvoke s_ISynchronizeInvokeDefault;
         private System.ComponentModel.ISynchronizeInvoke m_ISynchronizeInvoke;
@@ -275,13 +276,12 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                     // thread.
 
                     //The parameters of the Sendmessage() are stored 
-                    // in a list identified by the hashcode of the event args. 
+                    // in a list identified by a key of their own. 
 
                     BspEventArgs eventArgs = new BspEventArgs(ref m);
-                    // The key is the new args' default object hash code. If the same key is
-                    // already pending, the message is treated as a duplicate and dropped without
-                    // posting.
-                    int key = eventArgs.GetHashCode();
+                    // The key counts up per message, so two pending messages never share it. If
+                    // the same key is already pending, the message is dropped without posting.
+                    int key = System.Threading.Interlocked.Increment(ref m_nextKey);
                     
                     lock ( m_messageParameters.SyncRoot )
                     {
@@ -400,6 +400,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                 link.RemoveAllSubjects();
                 link.MyProxy = null;
                 proxy.m_links.Remove(link);
+                proxy.Broadcast -= new BroadcastEventHandler(link.ChangeBroadcasted);
             }
             return proxy;
         }
@@ -416,6 +417,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                 link.RemoveAllSubjects();
                 link.MyProxy = null;
                 m_links.Remove(link);
+                Broadcast -= new BroadcastEventHandler(link.ChangeBroadcasted);
             }
         }
 
@@ -431,9 +433,21 @@ namespace Agilent.ChemStation.Util.BspProxyLib
             link.MyProxy = this;
             // Subjects are registered before the link joins m_links, so RegisterSubject sees only
             // other links. It connects each subject that no other link already holds.
-            foreach (Subject sub in link.Subjects)
+            try
             {
-                this.RegisterSubject(sub, link);
+                foreach (Subject sub in link.Subjects)
+                {
+                    this.RegisterSubject(sub, link);
+                }
+            }
+            catch
+            {
+                // A subject that cannot be registered leaves the link unattached, with what was
+                // connected for it disconnected again, so it can be connected later.
+                foreach (Subject sub in link.Subjects)
+                    this.UnregisterSubject(sub, link);
+                link.MyProxy = null;
+                throw;
             }
             m_links.Add(link);
             Broadcast += new BroadcastEventHandler(link.ChangeBroadcasted);
@@ -582,6 +596,8 @@ namespace Agilent.ChemStation.Util.BspProxyLib
             this.ClearBroadcast();
             this.m_links.Clear();
             this.m_messageParameters.Clear();
+            m_msgWindow.OnMessage -= new MessageWindow.OnMessageHandler(MyWndProc);
+            m_msgWindow.Dispose();
         }
         #endregion
         #endregion
