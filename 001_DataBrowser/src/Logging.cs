@@ -49,8 +49,8 @@ namespace DataBrowser
             var log = new Log(severity, method, message);
             lock (Items)
             {
-                // Once the list exceeds 2500 entries, the oldest entry is dropped on each add, so
-                // it holds at most 2501.
+                // Once the list exceeds 2500 entries, the oldest entry is dropped on each add, so it
+                // holds at most 2501.
                 if (Items.Count > 2500)
                 {
                     Items.RemoveAt(0);
