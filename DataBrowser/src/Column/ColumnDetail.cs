@@ -85,29 +85,29 @@ public class ColumnDetail
 		}
 		// A named detector, digit and letter collapse into one token, e.g. "FID1 A" becomes
 		// "FID1A".
-		Regex regex = new Regex("(FID|TCD|ECD|ADC)(\\d) ([A-Z])");
-		var match = regex.Match(signal);
+		Regex namedDetectorRegex = new Regex("(FID|TCD|ECD|ADC)(\\d) ([A-Z])");
+		var match = namedDetectorRegex.Match(signal);
 		if (match.Success)
 		{
 			return match.Groups[1].Value + match.Groups[2].Value + match.Groups[3].Value;
 		}
 		// Any other three-letter code with a digit 1-9 keeps only the letter, plus the first
 		// three-digit run anywhere in the text if there is one.
-		Regex regex2 = new Regex("[A-Z]{3}[1-9] ([A-Z])");
-		match = regex2.Match(signal);
+		Regex otherDetectorRegex = new Regex("[A-Z]{3}[1-9] ([A-Z])");
+		match = otherDetectorRegex.Match(signal);
 		if (!match.Success)
 		{
 			return signal;
 		}
-		Group group = match.Groups[1];
-		Regex regex3 = new Regex("(\\d{3})");
-		match = regex3.Match(signal);
+		Group letter = match.Groups[1];
+		Regex numberRegex = new Regex("(\\d{3})");
+		match = numberRegex.Match(signal);
 		if (!match.Success)
 		{
-			return $"{group}";
+			return $"{letter}";
 		}
-		Group group2 = match.Groups[1];
-		return $"{group} {group2}";
+		Group number = match.Groups[1];
+		return $"{letter} {number}";
 	}
 
 	/// <summary>

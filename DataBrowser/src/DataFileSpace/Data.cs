@@ -134,14 +134,14 @@ namespace DataBrowser.DataFileSpace
                     {
                         // Takes the last four characters so ".D", ".M" and ".VAL" can all be
                         // checked with EndsWith; this needs names of at least four characters.
-                        var x = s.Substring(s.Length - 4, 4).ToUpper();
-                        if (x.EndsWith(".D"))
+                        var ending = s.Substring(s.Length - 4, 4).ToUpper();
+                        if (ending.EndsWith(".D"))
                         {
                             files.Add(s);
                             continue;
                         }
 
-                        if (x.EndsWith(".M") || x.EndsWith(".VAL"))
+                        if (ending.EndsWith(".M") || ending.EndsWith(".VAL"))
                         {
                             continue;
                         }

@@ -314,12 +314,12 @@ namespace DataBrowser.DataFileSpace
       {
         // Each setting is a row whose Name column is matched; the name is inserted verbatim into
         // the filter expression, so a name containing a quote changes the expression.
-        var isSystemSetting = table.Select("Name='" + name + "'").FirstOrDefault();
-        if (isSystemSetting == null) return def;
+        var fieldRow = table.Select("Name='" + name + "'").FirstOrDefault();
+        if (fieldRow == null) return def;
 
         // A missing or null Value keeps the previous field value instead of clearing it.
-        if (isSystemSetting.IsNull("Value")) return def;
-        return ConvertValue<T>((string) isSystemSetting["Value"]);
+        if (fieldRow.IsNull("Value")) return def;
+        return ConvertValue<T>((string) fieldRow["Value"]);
       }
 
       T ConvertValue<T>(string value)

@@ -10,9 +10,9 @@ public static class ColorExtensions
 	public static Color ContrastColor(this Color color)
 	{
 		// Weighted sum of channels, green heaviest; the range is 0 to 790.5.
-		double num = color.B * 0.8 + color.R * 1.0 + color.G * 1.3;
+		double brightness = color.B * 0.8 + color.R * 1.0 + color.G * 1.3;
 		// Bright colours above 500 get black text; everything else, black included, gets white.
-		if (num <= 500.0)
+		if (brightness <= 500.0)
 		{
 			return Color.White;
 		}

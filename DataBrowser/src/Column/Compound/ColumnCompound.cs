@@ -48,13 +48,13 @@ public class CalcAmt : Compound
 		{
 			// Amount divided by multiplier; with Amount 12.0 and Multiplier 4.0 the cell shows 3.0
 			// at the amount precision.
-			double? num = GetCompound(file)?.Amount;
+			double? amount = GetCompound(file)?.Amount;
 			// A missing compound falls back to 1.0 here, but the null amount still makes the
 			// quotient null.
-			double num2 = GetCompound(file)?.Multiplier ?? 1.0;
+			double multiplier = GetCompound(file)?.Multiplier ?? 1.0;
 			// A multiplier of 0 yields infinity or NaN, not null, so the cell shows that text.
-			double? num3 = num / num2;
-			return (!num3.HasValue) ? null : num3.GetValueOrDefault().ToString(FormatAmount);
+			double? calcAmt = amount / multiplier;
+			return (!calcAmt.HasValue) ? null : calcAmt.GetValueOrDefault().ToString(FormatAmount);
 		};
 	}
 }
