@@ -83,7 +83,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
     {
         #region private fields
         #region broadcast event handler
-        private BroadcastEventHandler f;
+        private BroadcastEventHandler m_broadcast;
         #endregion
         #region links
         private LinkList m_links;
@@ -110,14 +110,14 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 
         #region public events
         /// <summary>
-        /// Lock-free add: if another thread replaced f between the read and the exchange,
-        /// CompareExchange returns the newer value and the loop retries with it.
+        /// Lock-free add: if another thread replaced m_broadcast between the read and the
+        /// exchange, CompareExchange returns the newer value and the loop retries with it.
         /// </summary>
         internal event BroadcastEventHandler Broadcast
         {
             add
             {	// perform interlocked add, to make it thread safe
-                BroadcastEventHandler current = this.f;
+                BroadcastEventHandler current = this.m_broadcast;
                 BroadcastEventHandler exchanged;
                 do
                 {
@@ -126,13 +126,13 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                         (BroadcastEventHandler)Delegate.Combine(exchanged, value);
                     current =        System.Threading.Interlocked.CompareExchange(
                         
-                        ref this.f, desired, exchanged);
+                        ref this.m_broadcast, desired, exchanged);
                 } while (current != exchanged);
                 // end of thread safe code
             }
             remove
             {	// perform interlocked remove, to make it thread safe
-                BroadcastEventHandler current = this.f;
+                BroadcastEventHandler current = this.m_broadcast;
                 BroadcastEventHandler exchanged;
                 do
                 {
@@ -142,7 +142,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                         exchanged, value);
                     
                     current = System.Threading.Interlocked.CompareExchange(
-                        ref this.f, desired, exchanged);
+                        ref this.m_broadcast, desired, exchanged);
                 } while (current != exchanged);
                 // end of thread safe code
             }
@@ -293,7 +293,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                             m_messageParameters.Add (key, eventArgs);
                     }
 
-                        //the hashcode is then posted as the the parameter to Postmessage()
+                        //the key is then posted as the the parameter to Postmessage()
                     m.LParam = (IntPtr) key;
 
                     // The parameters, message+key, are then handed over to Postmessage() 
@@ -314,12 +314,12 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 
                     // This is the communication between the Postmessage() 
                     // thread and the thread through which the Broadcast-Delegate is called.
-                    // Postmessage() receives the hashkey of the parameters and delegates the call.
+                    // Postmessage() receives the key of the parameters and delegates the call.
 
-                    BspEventArgs hashCodeValue = null;
+                    BspEventArgs postedArgs = null;
 
                     IntPtr keyValue = m.LParam;
-                    int hashKey = keyValue.ToInt32();
+                    int postedKey = keyValue.ToInt32();
                     //retrieve eventArgs
                     //Message has been unpacked
 
@@ -330,19 +330,19 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                         // The entry is removed under the lock so each key is delivered only once.
                         // The broadcast runs after the lock is released, so slow handlers do not
                         // block new entries. An unknown key is consumed silently.
-                        if (m_messageParameters.ContainsKey(hashKey))
+                        if (m_messageParameters.ContainsKey(postedKey))
                         {
-                            int index = m_messageParameters.IndexOfKey(hashKey);
+                            int index = m_messageParameters.IndexOfKey(postedKey);
                             if (index > -1)
                             {
-                                hashCodeValue = (BspEventArgs) m_messageParameters.GetByIndex(index);
+                                postedArgs = (BspEventArgs) m_messageParameters.GetByIndex(index);
                                 m_messageParameters.RemoveAt(index);
                             }
                         }
                     }
 
-                    if (hashCodeValue != null)
-                        OnBroadcast(ref hashCodeValue);
+                    if (postedArgs != null)
+                        OnBroadcast(ref postedArgs);
 
                     return(true);
                 default:
@@ -543,14 +543,14 @@ namespace Agilent.ChemStation.Util.BspProxyLib
         protected void OnBroadcast(ref BspEventArgs e)
         {
 
-            if (f != null) 
+            if (m_broadcast != null) 
             {
                 try
                 {
                     // A handler whose target needs marshaling runs synchronously on its own thread
                     // through Invoke; the others run on this thread. Exceptions from a handler are
                     // discarded so later handlers still run.
-                    foreach (System.Delegate del in f.GetInvocationList())
+                    foreach (System.Delegate del in m_broadcast.GetInvocationList())
                     {
                         BroadcastEventHandler tar = (BroadcastEventHandler) del;
                         System.ComponentModel.ISynchronizeInvoke s = tar.Target as System.ComponentModel.ISynchronizeInvoke;
@@ -575,11 +575,11 @@ namespace Agilent.ChemStation.Util.BspProxyLib
         #region ClearBroadcast
         public void ClearBroadcast()
         {
-            if(Equals(f, null))
+            if(Equals(m_broadcast, null))
                 return;
             // Removes delegates one at a time through the event accessor, working from a snapshot
             // of the invocation list.
-            Delegate [] delegates = f.GetInvocationList();
+            Delegate [] delegates = m_broadcast.GetInvocationList();
             
             foreach ( Delegate del in delegates )
                 Broadcast -= ((BroadcastEventHandler)del);
