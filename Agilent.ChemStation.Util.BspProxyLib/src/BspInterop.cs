@@ -129,10 +129,10 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 
 			// Type 0x80000000 marks a CP variable subject, the only kind that carries a CP handle;
 			// any other type passes a zero handle.
-			if(subject1.Type == 0x80000000u)
+			if(subject1.Type == (uint)BspTypes.SubjectType.CPVAR)
 				hCp1 = subject1.m_cpvar.hCp;
 
-			if(subject2.Type == 0x80000000u)
+			if(subject2.Type == (uint)BspTypes.SubjectType.CPVAR)
 				hCp2 = subject2.m_cpvar.hCp;
 
 			return BspOverlap(subject1.ToString(), hCp1, subject2.ToString(), hCp2);

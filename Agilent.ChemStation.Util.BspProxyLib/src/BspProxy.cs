@@ -507,12 +507,12 @@ namespace Agilent.ChemStation.Util.BspProxyLib
                 // A CP variable without its own handle borrows HandleCp. With neither,
                 // BspServerException code 99 is thrown before anything is connected. Errors from
                 // BspConnect propagate to the caller.
-                if (sub.Type == 0x80000000u &&
+                if (sub.Type == (uint)SubjectType.CPVAR &&
                     sub.Cpvar.hCp == System.IntPtr.Zero)
                     if (this.HandleCp  != System.IntPtr.Zero)
                         sub.Cpvar.hCp = this.HandleCp ;
                     else
-                        throw new BspServerException("BspServer: Subject is CP Var, but no CP Handle given!", 99);
+                        throw new BspServerException("BspServer: Subject is CP Var, but no CP Handle given!", (int)ErrorCode.ERR_SUB_INVALID_SUBJECT);
 
                 if (!this.SubjectRegistered(sub, link))
                 {
@@ -525,7 +525,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
         {
             if (!this.SubjectRegistered(sub, link))
             {
-                    if (sub.Type == 0x80000000u &&
+                    if (sub.Type == (uint)SubjectType.CPVAR &&
                         sub.Cpvar.hCp == System.IntPtr.Zero &&
                         this.HandleCp  != System.IntPtr.Zero)
                         sub.Cpvar.hCp = this.HandleCp ;

@@ -66,7 +66,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                return 0x80000000u;
+                return (uint)SubjectType.CPVAR;
             }
         }
 
@@ -149,7 +149,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                uint t = 0x40000000u;
+                uint t = (uint)SubjectType.REG;
                 if (!Equals(Obj, null))
                     t = t | Obj.Type;
                 return t;
@@ -282,7 +282,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                uint t = 0x40008000u;
+                uint t = (uint)SubjectType.REGOBJ;
                 if (!Equals(m_ann, null))
                     t = t | m_ann.Type;
                 else if (!Equals(m_data, null))
@@ -395,7 +395,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                return 0x4000C000u;
+                return (uint)SubjectType.REGOBJANN;
             }
         }
         public int IndexLower
@@ -474,7 +474,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                return 0x40008000u;
+                return (uint)SubjectType.REGOBJ;
             }
         }
 
@@ -557,7 +557,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                return 0x40009000u;
+                return (uint)SubjectType.REGOBJHDR;
             }
         }
 
@@ -683,7 +683,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                uint t = 0x40008800u;
+                uint t = (uint)SubjectType.REGOBJTAB;
                 if (!Equals(Hdr, null))
                     t = t | Hdr.Type;
                 else if (!Equals(Row, null))
@@ -780,7 +780,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                return 0x40008C00u;
+                return (uint)SubjectType.REGOBJTABHDR;
             }
         }
 
@@ -840,7 +840,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                return 0x40008A00u;
+                return (uint)SubjectType.REGOBJTABROW;
             }
         }
         public int IndexLower
@@ -899,7 +899,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                return 0x40008900u;
+                return (uint)SubjectType.REGOBJTABCOL;
             }
         }
 
@@ -961,7 +961,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
         {
             get
             {
-                return 0x40008B00u;
+                return (uint)SubjectType.REGOBJTABCELL;
             }
         }
 
@@ -1024,7 +1024,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib.BspTypes
 
             // Only a CP variable subject passes its native handle; every other kind is allocated
             // with IntPtr.Zero.
-            if (sub.Type == 0x80000000u)
+            if (sub.Type == (uint)SubjectType.CPVAR)
                 hCp = sub.Cpvar.hCp;
 
             // A server error leaves the pointer at IntPtr.Zero instead of failing construction, as
