@@ -508,8 +508,7 @@ namespace DataBrowser
                             if (lastColumnDetail != null)
                                 grid.Header.Cells[j, lastIndex].SpanCols = index - lastIndex;
 
-                            var lc = grid.GetColumnDetail(lastIndex = index);
-                            lastColumnDetail = lc;
+                            lastColumnDetail = grid.GetColumnDetail(lastIndex = index);
                         }
                     }
                 }
@@ -531,8 +530,7 @@ namespace DataBrowser
                             if (lastColumnDetail != null)
                                 grid.Header.Cells[j, lastIndex].SpanCols = index - lastIndex;
 
-                            var lc = grid.GetColumnDetail(lastIndex = index);
-                            lastColumnDetail = lc;
+                            lastColumnDetail = grid.GetColumnDetail(lastIndex = index);
                         }
                     }
                 }
@@ -570,7 +568,6 @@ namespace DataBrowser
 
         void grid_RequestEdit(object sender, iGRequestEditEventArgs e)
         {
-            var dataFile = (DataFile) grid.Rows[e.RowIndex].Tag;
             var colDetail = (ColumnDetail) grid.Cols[e.ColIndex].Tag;
             // Only columns not marked read-only can be edited.
             e.DoDefault = !colDetail.ReadOnly;
@@ -617,7 +614,6 @@ namespace DataBrowser
         void grid_CellDynamicFormatting(object sender, iGCellDynamicFormattingEventArgs e)
         {
             var row = grid.Rows[e.RowIndex];
-            var col = grid.Cols[e.ColIndex];
 
             var cell = grid.Cells[e.RowIndex, e.ColIndex];
 
@@ -957,11 +953,11 @@ namespace DataBrowser
                 // Only compounds with a calibration entry are exported. Each line reads
                 // "sample,name,value".
                 foreach (var c in f.Compounds.Where(c=>c.CalCompound!=null)) // compounds
-                    sb.AppendLine($"{name}{","}{c.Name}{","}{c.Amount}");
+                    sb.AppendLine($"{name},{c.Name},{c.Amount}");
                 foreach (var c in f.CompoundGroups) // compound groups
-                    sb.AppendLine($"{name}{","}{c.Name}{","}{c.AmtSum}");
+                    sb.AppendLine($"{name},{c.Name},{c.AmtSum}");
                 foreach (var c in f.PeakSumming) // peaks
-                    sb.AppendLine($"{name}{","}{c.Name}{","}{c.Ppm}");
+                    sb.AppendLine($"{name},{c.Name},{c.Ppm}");
 
                 // write time exported to data file
                 f.Exported = DateTime.Now;

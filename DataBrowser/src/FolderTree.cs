@@ -36,9 +36,8 @@ namespace DataBrowser
         public string Path
         {
             get {
-                TreeView tv = tree;
-                if (tv == null) return null;
-                TreeNode node = tv.SelectedNode;
+                if (tree == null) return null;
+                TreeNode node = tree.SelectedNode;
                 return node == null ? null : node.FileSystemPath();
             }
             set { SelectPath(value); }

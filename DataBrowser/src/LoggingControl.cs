@@ -43,19 +43,19 @@ namespace DataBrowser
 
             switch (grid.Cols[e.ColIndex].Key)
             {
-                case ("Time"):
+                case "Time":
                     e.Text = l.Time.ToString("HH:mm:ss.fff");
                     break;
 
-                case ("Severity"):
+                case "Severity":
                     e.Text = l.Severity.ToString();
                     break;
 
-                case ("Method"):
+                case "Method":
                     e.Text = l.Method;
                     break;
 
-                case ("Message"):
+                case "Message":
                     e.Text = l.Message;
                     break;
             }

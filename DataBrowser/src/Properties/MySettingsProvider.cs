@@ -75,7 +75,7 @@ namespace DataBrowser
                     wr.Formatting = Formatting.Indented;
                     wr.Indentation = 1;
                     // Indents with one tab character per level.
-                    wr.IndentChar = (char)9;
+                    wr.IndentChar = '\t';
 
                     wr.WriteStartDocument();
                     wr.WriteStartElement(ApplicationName);

@@ -30,7 +30,7 @@ namespace DataBrowser.Register
         /// Fills one T per table row. Each [Dop] field takes the column named by the attribute, or
         /// else by the field, matched case-insensitively; unmatched ones are skipped.
         /// </summary>
-        public static bool TransferTable<T>(string registry, global::Agilent.ChemStation.Util.DopFacade.Obj obj, string table, List<T> list)
+        public static bool TransferTable<T>(string registry, Obj obj, string table, List<T> list)
         {
             Tab tab;
 
