@@ -114,7 +114,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 
     public BspCache()
     {
-      init((System.IntPtr)0);
+      init(System.IntPtr.Zero);
     }
 
     public BspCache(System.IntPtr hCp)

@@ -89,7 +89,7 @@ namespace Agilent.ChemStation.Util.BspProxyLib
 
 						// On success the native side rewrites the first unmanaged buffer in place,
 						// so the result is read back from uns1, not uns2.
-						err = (BspTypes.ErrorCode) BspGetCommonSubjDesc((IntPtr) uns1 , (IntPtr) uns2, ref dim);
+						err = (BspTypes.ErrorCode) BspGetCommonSubjDesc(uns1, uns2, ref dim);
 						// set string output in C# string using BSP to treat strings
 						if (err == 0)
 						{
